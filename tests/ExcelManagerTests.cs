@@ -44,7 +44,8 @@ public class ExcelManagerTests
     [Fact]
     public void LoadExcelSelectsBySheetIndexOrName()
     {
-        var excel = new ExcelManager(People());
+        string path = People();
+        var excel = new ExcelManager(path);
         Assert.Equal(["People", "7"], excel.workSheetList!);
         Assert.Null(excel.workSheet);
         excel.LoadExcel(1);
@@ -54,7 +55,7 @@ public class ExcelManagerTests
         excel.LoadExcel("Nope");
         Assert.Null(excel.workSheet);
 
-        var later = new ExcelManager(People(), false);
+        var later = new ExcelManager(path, false);
         Assert.Null(later.workSheetList);
         later.PreLoadExcel();
         Assert.Equal(2, later.workSheetList!.Length);
@@ -117,8 +118,8 @@ public class ExcelManagerTests
     [Fact]
     public void SetExcelFileLocationReloadsOnlyWhenLoaded()
     {
-        string other = Book("other.xlsx", ("Only", [["X"]]));
-        var excel = new ExcelManager(People());
+        string path = People(), other = Book("other.xlsx", ("Only", [["X"]]));
+        var excel = new ExcelManager(path);
         excel.LoadExcel(0);
         excel.header = ["Name"];
         excel.SetExcelFileLocation(other);
@@ -127,7 +128,7 @@ public class ExcelManagerTests
         Assert.Null(excel.workSheet);
         Assert.Null(excel.header);
 
-        var unloaded = new ExcelManager(People(), false);
+        var unloaded = new ExcelManager(path, false);
         unloaded.SetExcelFileLocation(other);
         Assert.Null(unloaded.workSheetList);
         unloaded.ReloadExcel();
