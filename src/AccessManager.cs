@@ -8,7 +8,7 @@ using System.Data.OleDb;
 
 namespace CyreLio.Microsoft.Office;
 
-internal class AccessManager
+internal class AccessManager : IDisposable
 {
     private string? oleDbConnectionString;
     private OleDbConnection? oleDbConnection;
@@ -16,6 +16,7 @@ internal class AccessManager
 
     public void Connect(string fileName)
     {
+        oleDbConnection?.Dispose();
         oleDbConnection = new OleDbConnection();
 
         oleDbConnectionString = "Provider=Microsoft.ACE.OLEDB.12.0" +
@@ -41,6 +42,11 @@ internal class AccessManager
         dap.Fill(dt);
 
         return dt;
+    }
+
+    public void Dispose()
+    {
+        oleDbConnection?.Dispose();
     }
     /// <summary>
     /// Compares each row's column value as text with cond and returns the first match or null; an

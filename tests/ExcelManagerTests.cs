@@ -30,6 +30,8 @@ public class ExcelManagerTests
         var excel = ExcelManager.Create(path);
         Assert.True(File.Exists(path));
         Assert.Equal(["Worksheet 1"], excel!.workSheetList!);
+        excel.LoadExcel(0);
+        Assert.Equal(0, excel.GetDataTable().Columns.Count);
     }
 
     [Fact]
@@ -82,6 +84,10 @@ public class ExcelManagerTests
         Assert.Equal("Column 2", table.Columns[1].ColumnName);
         Assert.Equal(["Name", "Age"], table.Rows[0].ItemArray);
         Assert.Equal("31", table.Rows[1][1]);
+
+        excel = new ExcelManager(Book("gap.xlsx", ("S", [["Name", null!, "City"], ["Ann", "x", "Oslo"]])));
+        excel.LoadExcel(0);
+        Assert.Equal(["Ann", "x", "Oslo"], excel.GetDataTable().Rows[0].ItemArray);
     }
 
     [Fact]
@@ -96,9 +102,10 @@ public class ExcelManagerTests
     public void GetColumnByHeaderGivesTheZeroBasedPosition()
     {
         var excel = new ExcelManager(People());
-        Assert.Equal(1, excel.GetColumnByHeader("Age"));
+        Assert.Equal(-1, excel.GetColumnByHeader("Age"));
         excel.header = ["Name", "Age", "City"];
         Assert.Equal(2, excel.GetColumnByHeader("City"));
+        Assert.Equal(-1, excel.GetColumnByHeader("Nope"));
     }
 
     [Fact]

@@ -36,7 +36,7 @@ public class ExcelManager
             ExcelPackage.LicenseContext = LicenseContext.Commercial;
             // SaveAs writes the new file, then the constructor reopens it; any failure is logged
             // and gives null.
-            ExcelPackage excel = new() { Workbook = { Worksheets = { "Worksheet 1" } } };
+            using ExcelPackage excel = new() { Workbook = { Worksheets = { "Worksheet 1" } } };
             excel.SaveAs(new FileInfo(fileLoc ?? ""));
 
             return new ExcelManager(fileLoc);
@@ -76,6 +76,7 @@ public class ExcelManager
 
     public void LoadExcel(object? workSheetId = null)
     {
+        xlPackage?.Dispose();
         xlPackage = new ExcelPackage(new FileInfo(fileLoc ?? ""));
         workBook = xlPackage.Workbook;
         workSheetList = new string[workBook.Worksheets.Count];
@@ -108,6 +109,8 @@ public class ExcelManager
         this.workSheet = null;
         this.workBook = null;
         this.header = null;
+        this.xlPackage?.Dispose();
+        this.xlPackage = null;
     }
 
     private ExcelWorksheet? FindWorkSheetByName(string workSheetId)
@@ -123,29 +126,31 @@ public class ExcelManager
     }
     /// <summary>
     /// Pairs each header with its zero-based position and returns the position of the first exact
-    /// match.
+    /// match, or -1 when none matches or no header is set.
     /// </summary>
     public int GetColumnByHeader(string header)
     {
         try
         {
-            var x = this.header.Select((x, i) => new KeyValuePair<int, string>(i, x)).Where(x => x.Value == header).FirstOrDefault();
+            var x = this.header.Select((x, i) => new KeyValuePair<int, string>(i, x)).Where(x => x.Value == header).DefaultIfEmpty(new KeyValuePair<int, string>(-1, header)).First();
             return x.Key;
         }
         catch (Exception)
         {
-            return 1;
+            return -1;
         }
     }
 
     /// <summary>
     /// Columns span from 1 to the last used column; without headers they are named from the column
-    /// number, so column 3 gives "Column 3". Repeated header texts make Columns.Add throw.
+    /// number, so column 3 gives "Column 3". Repeated header texts make Columns.Add throw; an empty
+    /// sheet gives an empty table.
     /// </summary>
     public DataTable GetDataTable(bool hasHeader = true)
     {
         DataTable tbl = new DataTable();
-        foreach (var firstRowCell in workSheet.Cells[1, 1, 1, this.workSheet.Dimension.End.Column])
+        if (this.workSheet.Dimension is null) return tbl;
+        foreach (var firstRowCell in Enumerable.Range(1, this.workSheet.Dimension.End.Column).Select(c => workSheet.Cells[1, c]))
         {
             tbl.Columns.Add(hasHeader
                 ? firstRowCell.Text

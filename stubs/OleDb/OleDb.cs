@@ -21,6 +21,8 @@ public class OleDbConnection
         sqliteConnection = new SqliteConnection(sqlite.ToString());
         sqliteConnection.Open();
     }
+
+    public void Dispose() => sqliteConnection?.Dispose();
 }
 
 public class OleDbCommand
