@@ -12,7 +12,7 @@ internal class AccessManager : IDisposable
 {
     private string? oleDbConnectionString;
     private OleDbConnection? oleDbConnection;
-    private OleDbCommand? table;
+    private OleDbCommand? command;
 
     public void Connect(string fileName)
     {
@@ -30,14 +30,14 @@ internal class AccessManager : IDisposable
     /// The argument is the query text; Fill leaves an already open connection open, so each call
     /// reuses the one opened by Connect.
     /// </summary>
-    public DataTable ReadTable(string connection)
+    public DataTable ReadTable(string query)
     {
-        table = new OleDbCommand();
-        table.CommandType = CommandType.Text;
-        table.CommandText = connection;
-        table.Connection = oleDbConnection;
+        command = new OleDbCommand();
+        command.CommandType = CommandType.Text;
+        command.CommandText = query;
+        command.Connection = oleDbConnection;
 
-        OleDbDataAdapter dap = new OleDbDataAdapter(table);
+        OleDbDataAdapter dap = new OleDbDataAdapter(command);
         DataTable dt = new DataTable();
         dap.Fill(dt);
 
