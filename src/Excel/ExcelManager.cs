@@ -79,7 +79,6 @@ public class ExcelManager
         xlPackage?.Dispose();
         xlPackage = new ExcelPackage(new FileInfo(fileLoc ?? ""));
         workBook = xlPackage.Workbook;
-        workSheetList = new string[workBook.Worksheets.Count];
         workSheetList = workBook.Worksheets.Select(x => x.Name).ToArray(); //Get all worksheet names
         if (workSheetId is null) return; //stop if no id given
 
@@ -132,8 +131,7 @@ public class ExcelManager
     {
         try
         {
-            var x = this.header.Select((x, i) => new KeyValuePair<int, string>(i, x)).Where(x => x.Value == header).DefaultIfEmpty(new KeyValuePair<int, string>(-1, header)).First();
-            return x.Key;
+            return this.header.Select((x, i) => new KeyValuePair<int, string>(i, x)).Where(x => x.Value == header).DefaultIfEmpty(new KeyValuePair<int, string>(-1, header)).First().Key;
         }
         catch (Exception)
         {
